@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class ReflectObject : MonoBehaviour
+{
+    private void Start() {
+        
+    }
+
+    /// <summary>
+    /// The normal runs horizontally from this object's centre to the contact point. The stone
+    /// bounces off it and leaves 1.5 times faster.
+    /// </summary>
+    private void OnCollisionEnter(Collision col) {
+        if(col.collider.CompareTag("ComStone") || col.collider.CompareTag("OurStone")) {
+            Stone stone = col.gameObject.GetComponent<Stone>();
+            Vector3 radian = transform.position;
+            radian.y = col.contacts[0].point.y;
+            radian = (col.contacts[0].point - radian).normalized;
+            Debug.Log(Vector3.Angle(stone.thisR.velocity, radian) + "   " + Vector3.Angle(stone.thisR.velocity, col.contacts[0].point));
+            stone.thisR.velocity = Vector3.Reflect(stone.thisR.velocity, radian) * 1.5f;
+        }
+    }
+}
