@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Runs one match: stone placement, alternating turns, round scoring up to three wins, and saving
@@ -52,7 +53,7 @@ public class GameManager : MonoBehaviour {
 
    
     // 상대와의 점수 차 결정
-    public int gameCount = 1;
+    public int gameCount = 0;
     public int scorePlayer;
     public int scoreCom;
 
@@ -507,5 +508,23 @@ public class GameManager : MonoBehaviour {
     #endregion
 }
 
-public class GoStoneSetPos {
+/// <summary>
+/// The handler on a placement panel: each tap adds its board point to the panel's start list
+/// (panelStonePlayer1Pos: startPosList1, panelStonePlayer2Pos: startPosList2). With a point for each
+/// stone the panel closes, and once no placement panel is open the round is set up.
+/// </summary>
+public class GoStoneSetPos : MonoBehaviour, IPointerClickHandler {
+    public GameManager gameManager;
+    public bool isPlayer1;
+
+    public void OnPointerClick(PointerEventData eventData) {
+        List<Vector3> startPosList = isPlayer1 ? gameManager.startPosList1 : gameManager.startPosList2;
+        startPosList.Add(eventData.pointerCurrentRaycast.worldPosition);
+        if (startPosList.Count == (isPlayer1 ? gameManager.comStones : gameManager.myStones).Count) {
+            gameObject.SetActive(false);
+            if (!gameManager.uimanager.panelStonePlayer1Pos.activeSelf && !gameManager.uimanager.panelStonePlayer2Pos.activeSelf) {
+                gameManager.EndSetStonesPos();
+            }
+        }
+    }
 }

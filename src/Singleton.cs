@@ -45,12 +45,16 @@ public class Singleton
 	public static SkillName skillName;
 	public int killableDistancesIndex;
 	public string targetName;
+	// The match screen's lights, one per SkillName, set by UIManager.
+	public ProcessingResult[] skillLights;
 
 	/// <summary>
 	/// Random.Range excludes its upper bound, so the odds are 1 in (11 - level). Level 5 gives 1 in
-	/// 6, and level 10 always succeeds.
+	/// 6, and level 10 always succeeds. The outcome shows on the skill's light.
 	/// </summary>
 	public bool InvokeSkill(int index) {
-		return Random.Range(0, 11 - Instance.db.skillFomat[index].level) == 0 ? true : false;
+		bool result = Random.Range(0, 11 - Instance.db.skillFomat[index].level) == 0 ? true : false;
+		skillLights[index].ApplyResult(result);
+		return result;
 	}	
 }

@@ -34,6 +34,25 @@ public class Stone : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Past maxPosValue on x or z the stone has left the board: it moves to its side's death list,
+    /// and it and its handle are disabled.
+    /// </summary>
+    private void Update() {
+        if (Mathf.Abs(thisT.position.x) > maxPosValue || Mathf.Abs(thisT.position.z) > maxPosValue) {
+            if (CompareTag("OurStone")) {
+                gameManager.myStones.Remove(this);
+                gameManager.deathMyStones.Add(this);
+            }
+            else {
+                gameManager.comStones.Remove(this);
+                gameManager.deathComStones.Add(this);
+            }
+            btnStone.gameObject.SetActive(false);
+            thisG.SetActive(false);
+        }
+    }
+
     private void OnCollisionEnter(Collision col) {
         if (col.collider.CompareTag("OurStone") || col.collider.CompareTag("ComStone")) {
             Singleton.Instance.audioManager.ColliderStone();
