@@ -14,23 +14,25 @@ public class AI
         public Stone attacker, target;
 
         public void SetAttacker(Stone stone) {
-            if (attacker != null) {
-                attacker.UnSelected();
-            }
-            attacker = stone;
+            attacker = Replace(attacker, stone);
             if (stone != null) {
                 stone.SelectedAsAttacker();
             }
         }
 
         public void SetTarget(Stone stone) {
-            if (target != null) {
-                target.UnSelected();
-            }
-            target = stone;
+            target = Replace(target, stone);
             if (stone != null) {
                 stone.SelectedAsTarget();
             }
+        }
+
+        // Unmarks the stone chosen before.
+        private static Stone Replace(Stone before, Stone stone) {
+            if (before != null) {
+                before.UnSelected();
+            }
+            return stone;
         }
     }
 

@@ -47,7 +47,7 @@ public class UIManager : MonoBehaviour
     /// who 1: the other side won the round, 2: the player did.
     /// </summary>
     public void PanelMatchResult(int who, bool isOn) {
-        textMatchResult.text = (who == 2 ? player1 : player2).text + " wins the round";
+        textMatchResult.text = "Winner: " + (who == 2 ? player1 : player2).text;
         PanelMatchResult(isOn);
     }
 
@@ -56,7 +56,7 @@ public class UIManager : MonoBehaviour
     }
 
     public void PanelResult(bool isOn) {
-        textResult.text = (GetComponent<GameManager>().scorePlayer == 3 ? player1 : player2).text + " wins the match";
+        textResult.text = "Match winner: " + (GetComponent<GameManager>().scorePlayer == 3 ? player1 : player2).text;
         panelResult.SetActive(isOn);
         panelState = isOn ? 2 : 0;
     }

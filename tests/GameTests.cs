@@ -95,7 +95,7 @@ public class GameTests
         Play("shoot my 0 0 -6", "wait 3.1");
         Assert.Equal(1, Match.scorePlayer);
         Assert.Equal("1", Text("scorePlayer"));
-        Assert.Equal("Player1 wins the round", Text("textMatchResult"));
+        Assert.Equal("Winner: Player1", Text("textMatchResult"));
     }
 
     [Fact]
