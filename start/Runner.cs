@@ -27,53 +27,62 @@ public static class Runner
         Engine.Load(0);
     }
 
+    /// <summary>Reads the whole command first, so only a badly typed one is reported as such, then plays it.</summary>
     public static void Exec(string line) {
         string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         float F(int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
         GameManager gm = GameObject.Find("Canvas")?.GetComponent<GameManager>();
+        Action play;
         try {
             switch (a.FirstOrDefault()) {
-                case null: break;
+                case null: play = () => { }; break;
                 case "wait":
-                    for (double end = Engine.now + F(1) - 1e-6; Engine.now < end && !Engine.quit;) Engine.Step();
+                    double end = Engine.now + F(1) - 1e-6;
+                    play = () => { while (Engine.now < end && !Engine.quit) Engine.Step(); };
                     break;
-                case "click": Click(a[1], a.Skip(2).ToArray()); break;
+                case "click": play = Click(a[1], a.Skip(2).ToArray()); break;
                 case "key":
-                    Engine.keys.Add(Enum.Parse<KeyCode>(a[1]));
-                    Engine.Step();
-                    Engine.keys.Clear();
+                    KeyCode key = Enum.Parse<KeyCode>(a[1]);
+                    play = () => {
+                        Engine.keys.Add(key);
+                        Engine.Step();
+                        Engine.keys.Clear();
+                    };
                     break;
                 case "place" when gm != null:
                     GameObject panel = a[1] == "my" ? gm.uimanager.panelStonePlayer2Pos : gm.uimanager.panelStonePlayer1Pos;
-                    if (panel.activeInHierarchy) panel.GetComponent<GoStoneSetPos>().OnPointerClick(At(new Vector3(F(2), 0, F(3))));
-                    else Console.WriteLine("no placement panel open for " + a[1]);
+                    PointerEventData tap = At(new Vector3(F(2), 0, F(3)));
+                    if (panel.activeInHierarchy) play = () => panel.GetComponent<GoStoneSetPos>().OnPointerClick(tap);
+                    else play = () => Console.WriteLine("no placement panel open for " + a[1]);
                     break;
                 case "shoot" when gm != null:
                     BtnStone handle = (a[1] == "my" ? gm.btnStones1 : gm.btnStones2)[int.Parse(a[2])];
-                    if (handle.gameObject.activeInHierarchy) Drag(handle, new Vector3(F(3), 0, F(4)));
-                    else Console.WriteLine("that stone cannot be shot now");
+                    Vector3 to = new Vector3(F(3), 0, F(4));
+                    if (handle.gameObject.activeInHierarchy) play = () => Drag(handle, to);
+                    else play = () => Console.WriteLine("that stone cannot be shot now");
                     break;
-                case "show": Show(); break;
-                case "quit": Application.Quit(); break;
-                default: Console.WriteLine("not now or unknown: " + line); break;
+                case "show": play = Show; break;
+                case "quit": play = Application.Quit; break;
+                default: play = () => Console.WriteLine("not now or unknown: " + line); break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
-            Console.WriteLine("bad command: " + line);
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidCastException || e is OverflowException) {
+            play = () => Console.WriteLine("bad command: " + line);
         }
+        play();
         Engine.LoadPending();
     }
 
-    /// <summary>Calls that public method on the active object that has it, with the argument in its type.</summary>
-    private static void Click(string method, string[] args) {
+    /// <summary>A press of that public method on the active object that has it, with the argument in its type.</summary>
+    private static Action Click(string method, string[] args) {
         foreach (MonoBehaviour m in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()) {
             MethodInfo f = m.GetType().GetMethods().FirstOrDefault(f => f.Name == method && f.GetParameters().Length == args.Length);
             if (f != null) {
-                f.Invoke(m, BindingFlags.DoNotWrapExceptions, null, f.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray(), null);
-                return;
+                object[] values = f.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                return () => f.Invoke(m, BindingFlags.DoNotWrapExceptions, null, values, null);
             }
         }
-        Console.WriteLine("no button for " + method);
+        return () => Console.WriteLine("no button for " + method);
     }
 
     private static PointerEventData At(Vector3 point) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
