@@ -65,6 +65,8 @@ public class GameManager : MonoBehaviour {
     // 돌 이동방향 표시
     public StoneSign selectedSign;
 
+    private Coroutine zoom;
+
     private void Start() {
         uimanager.SetSoundImg();
 
@@ -82,7 +84,7 @@ public class GameManager : MonoBehaviour {
         GameStart();
     }
     private void Update() {
-        if(Input.GetKey(KeyCode.Escape)) {
+        if(Input.GetKeyDown(KeyCode.Escape)) {
             if(uimanager.panelState == 0) {
                 uimanager.BtnExit(0);
             } else if(uimanager.panelState == 1) {
@@ -243,10 +245,13 @@ public class GameManager : MonoBehaviour {
 
     #region private method
     public void StartZoom(bool isZoomIn) {
+        if(zoom != null) {
+            StopCoroutine(zoom);
+        }
         if(isZoomIn) {
-            StartCoroutine(ZoomIn());
+            zoom = StartCoroutine(ZoomIn());
         } else {
-            StartCoroutine(ZoomOut());
+            zoom = StartCoroutine(ZoomOut());
         }
     }
 

@@ -38,7 +38,7 @@ public class MainManager : MonoBehaviour
     /// Escape closes the rate panel first. Only when the panel is already closed does it quit.
     /// </summary>
     private void Update() {
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             if (panelOn) {
                 panelOn = false;
                 panelRate.SetActive(false);

@@ -18,7 +18,7 @@ public class StoneSign : MonoBehaviour {
 
     private void OnEnable() {
         if(gameManager.selectedSign != null) {
-            thiT.rotation = Quaternion.Euler(90, gameManager.selectedSign.thiT.rotation.y, 0);
+            thiT.rotation = Quaternion.Euler(90, gameManager.selectedSign.thiT.rotation.eulerAngles.y, 0);
         }
         else {
             thiT.rotation = Quaternion.Euler(90, 0, 0);

@@ -43,9 +43,11 @@ public static class Runner
                 case "click": play = Click(a[1], a.Skip(2).ToArray()); break;
                 case "key":
                     KeyCode key = Enum.Parse<KeyCode>(a[1]);
+                    int frames = a.Length > 2 ? int.Parse(a[2]) : 1;
                     play = () => {
                         Engine.keys.Add(key);
-                        Engine.Step();
+                        Engine.keysDown.Add(key);
+                        for (int i = 0; i < frames && !Engine.quit; i++) Engine.Step();
                         Engine.keys.Clear();
                     };
                     break;
@@ -58,7 +60,8 @@ public static class Runner
                 case "shoot" when gm != null:
                     BtnStone handle = (a[1] == "my" ? gm.btnStones1 : gm.btnStones2)[int.Parse(a[2])];
                     Vector3 to = new Vector3(F(3), 0, F(4));
-                    if (handle.gameObject.activeInHierarchy) play = () => Drag(handle, to);
+                    int steps = a.Length > 5 ? int.Parse(a[5]) : 25;
+                    if (handle.gameObject.activeInHierarchy) play = () => Drag(handle, to, steps);
                     else play = () => Console.WriteLine("that stone cannot be shot now");
                     break;
                 case "show": play = Show; break;
@@ -87,13 +90,13 @@ public static class Runner
 
     private static PointerEventData At(Vector3 point) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
 
-    /// <summary>Presses on the stone, drags to the point over half a second of game time, and lets go.</summary>
-    private static void Drag(BtnStone handle, Vector3 to) {
+    /// <summary>Presses on the stone, drags to the point over that many frames, and lets go.</summary>
+    private static void Drag(BtnStone handle, Vector3 to, int steps) {
         Vector3 from = handle.stone.thisT.position;
         handle.OnPointerDown(At(from));
-        for (int i = 1; i <= 25; i++) {
+        for (int i = 1; i <= steps; i++) {
             Engine.Step();
-            handle.OnDrag(At(from + (to - from) * (i / 25.0f)));
+            handle.OnDrag(At(from + (to - from) * ((float)i / steps)));
         }
         handle.OnPointerUp(At(to));
     }
@@ -236,7 +239,7 @@ public static class Runner
         stone.gameObject.AddComponent<SphereCollider>();
         stone.thisM = stone.gameObject.AddComponent<MeshRenderer>();
         stone.maxPosValue = 6;
-        stone.sign = Add<StoneSign>(name + " sign", stone.gameObject);
+        stone.sign = Add<StoneSign>(name + " sign", stone.gameObject, false);
         stone.sign.thisG = stone.sign.gameObject;
         stone.sign.thiT = stone.sign.transform;
         stone.btnStone = Add<BtnStone>(name + " handle", handles);

@@ -108,6 +108,8 @@ public class MonoBehaviour : Component {
         return coroutine;
     }
 
+    public void StopCoroutine(Coroutine coroutine) { coroutine.done = true; }
+
     public void StopAllCoroutines() { Engine.coroutines.ForEach(c => c.done |= c.owner == this); }
 }
 
@@ -141,7 +143,7 @@ public static class Engine {
     public static int scene { get; private set; }
     public static bool quit;
     public static Action<int> buildScene;
-    public static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+    public static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 
     /// <summary>Destroys every object, kept ones too, and sets the clock back to 0.</summary>
     public static void Reset() {
@@ -178,7 +180,7 @@ public static class Engine {
         if (pendingScene is int index) Load(index);
     }
 
-    /// <summary>One frame: physics, Start, Update, coroutines, then a requested scene.</summary>
+    /// <summary>One frame: physics, Start, Update, coroutines, then a requested scene. A key is down in its first frame only.</summary>
     public static void Step() {
         float dt = Time.deltaTime = Time.captureFramerate > 0 ? 1.0f / Time.captureFramerate : 0.02f;
         now += dt;
@@ -191,6 +193,7 @@ public static class Engine {
             c.Step();
         }
         coroutines.RemoveAll(c => c.done);
+        keysDown.Clear();
         LoadPending();
     }
 
@@ -299,6 +302,7 @@ public enum KeyCode { Escape }
 
 public static class Input {
     public static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
 }
 
 public static class Debug {

@@ -47,6 +47,18 @@ public struct Quaternion {
     public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
     public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+    /// <summary>Degrees from 0 to 360 that Euler turns back into this rotation; at a pitch of 90 the roll is 0.</summary>
+    public Vector3 eulerAngles {
+        get {
+            float sx = 2 * (w * x - y * z);
+            bool locked = Mathf.Abs(sx) > 0.9999f;
+            float ey = locked ? Mathf.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)) : Mathf.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
+            float ez = locked ? 0 : Mathf.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
+            return new Vector3(Deg(Mathf.Asin(Mathf.Clamp(sx, -1, 1))), Deg(ey), Deg(ez));
+        }
+    }
+    private static float Deg(float radians) => (radians * Mathf.Rad2Deg + 360) % 360;
+
     /// <summary>Turns forward to the direction, with the world's up kept up.</summary>
     public static Quaternion LookRotation(Vector3 f) =>
         Euler(-Mathf.Atan2(f.y, Mathf.Sqrt(f.x * f.x + f.z * f.z)) * Mathf.Rad2Deg, Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);

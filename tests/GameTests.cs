@@ -60,6 +60,9 @@ public class GameTests
         Assert.Equal("66%", Text("winRate"));
         Assert.Equal("75%", Text("white rate"));
         Assert.Equal("0%", Text("black rate"));
+        Play("key Escape 3");
+        Assert.False(Engine.quit);
+        Assert.False(UnityEngine.Object.FindObjectsOfType<MainManager>()[0].panelOn);
     }
 
     [Fact]
@@ -87,11 +90,16 @@ public class GameTests
         Assert.Equal(new Vector3(2, 0, 3), Match.btnStones2[2].stone.thisT.position);
         Play("wait 1.6");
         Assert.True(Match.btnStonesParent1.activeSelf);
+        Play("shoot my 0 -1 -3", "wait 3");
+        Assert.True(Match.btnStonesParent2.activeSelf);
+        Assert.Equal(Match.selectedSign.thiT.rotation.eulerAngles.y, Match.btnStones2[0].stone.sign.thiT.rotation.eulerAngles.y, 2);
     }
 
     [Fact]
     public void AShotThatEndsARoundScores() {
         OneStoneASide("click BtnStartVs", "0 -3", "0 3");
+        Play("shoot my 0 0 -3.2 5", "wait 1");
+        Assert.Equal(25, Match.myCamera.position.y);
         Play("shoot my 0 0 -6", "wait 3.1");
         Assert.Equal(1, Match.scorePlayer);
         Assert.Equal("1", Text("scorePlayer"));
