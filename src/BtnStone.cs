@@ -34,7 +34,7 @@ public class BtnStone : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
             return;
         }
         Vector3 pull = Pull(eventData);
-        stone.sign.thiT.rotation = Quaternion.Euler(90, Mathf.Atan2(pull.x, pull.z) * Mathf.Rad2Deg, 0);
+        stone.sign.thisT.rotation = Quaternion.Euler(90, Mathf.Atan2(pull.x, pull.z) * Mathf.Rad2Deg, 0);
         Line.gameObject.SetActive(true);
         Line.SetPosition(0, stone.thisT.position);
         Line.SetPosition(1, stone.thisT.position + pull);

@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour {
     public void StonesSignOnAllWith(List<Stone> stones, Stone stone) {
         for (int i = 0; i < stones.Count; i++) {
             stones[i].SwitchSign(true);
-            stones[i].sign.thiT.rotation = selectedSign.thiT.rotation;
+            stones[i].sign.thisT.rotation = selectedSign.thisT.rotation;
         }
     }
     /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 public class StoneSign : MonoBehaviour {
 
     public GameObject thisG;
-    public Transform thiT;
+    public Transform thisT;
 
     public static GameManager gameManager;
 
@@ -18,10 +18,10 @@ public class StoneSign : MonoBehaviour {
 
     private void OnEnable() {
         if(gameManager.selectedSign != null) {
-            thiT.rotation = Quaternion.Euler(90, gameManager.selectedSign.thiT.rotation.eulerAngles.y, 0);
+            thisT.rotation = Quaternion.Euler(90, gameManager.selectedSign.thisT.rotation.eulerAngles.y, 0);
         }
         else {
-            thiT.rotation = Quaternion.Euler(90, 0, 0);
+            thisT.rotation = Quaternion.Euler(90, 0, 0);
         }
     }
 
@@ -30,6 +30,6 @@ public class StoneSign : MonoBehaviour {
     /// of game time.
     /// </summary>
     private void Update() {
-        thiT.Rotate(Vector3.forward);
+        thisT.Rotate(Vector3.forward);
     }
 }

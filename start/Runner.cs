@@ -241,7 +241,7 @@ public static class Runner
         stone.maxPosValue = 6;
         stone.sign = Add<StoneSign>(name + " sign", stone.gameObject, false);
         stone.sign.thisG = stone.sign.gameObject;
-        stone.sign.thiT = stone.sign.transform;
+        stone.sign.thisT = stone.sign.transform;
         stone.btnStone = Add<BtnStone>(name + " handle", handles);
         stone.btnStone.stone = stone;
         side.Add(stone);

@@ -92,7 +92,7 @@ public class GameTests
         Assert.True(Match.btnStonesParent1.activeSelf);
         Play("shoot my 0 -1 -3", "wait 3");
         Assert.True(Match.btnStonesParent2.activeSelf);
-        Assert.Equal(Match.selectedSign.thiT.rotation.eulerAngles.y, Match.btnStones2[0].stone.sign.thiT.rotation.eulerAngles.y, 2);
+        Assert.Equal(Match.selectedSign.thisT.rotation.eulerAngles.y, Match.btnStones2[0].stone.sign.thisT.rotation.eulerAngles.y, 2);
     }
 
     [Fact]
