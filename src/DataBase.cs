@@ -13,17 +13,17 @@ public class DataBase
         public int wonBlackStone, lostBlackStone, drawBalckStone;
     }
 
-    public class SkillFomat {
+    public class SkillFormat {
         public int level = 5;
     }
 
     public Data data = new Data();
-    public SkillFomat[] skillFomat = new SkillFomat[System.Enum.GetValues(typeof(Singleton.SkillName)).Length];
+    public SkillFormat[] skillFormat = new SkillFormat[System.Enum.GetValues(typeof(Singleton.SkillName)).Length];
     private string path = Path.Combine(Application.persistentDataPath, "records.json");
 
     public DataBase() {
-        for (int i = 0; i < skillFomat.Length; i++) {
-            skillFomat[i] = new SkillFomat();
+        for (int i = 0; i < skillFormat.Length; i++) {
+            skillFormat[i] = new SkillFormat();
         }
         if (File.Exists(path)) {
             data = JsonUtility.FromJson<Data>(File.ReadAllText(path));

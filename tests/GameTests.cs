@@ -159,7 +159,7 @@ public class GameTests
 
     [Fact]
     public void TheHurdleCheckPassesOverABlockedPair() {
-        Singleton.Instance.db.skillFomat[(int)Singleton.SkillName.checkHurdle].level = 10;
+        Singleton.Instance.db.skillFormat[(int)Singleton.SkillName.checkHurdle].level = 10;
         Play("click BtnStart", "place my -4 -4", "place my 0 -4", "place my 4 -4", "wait 1.6", "shoot my 0 -4 -4.6", "wait 2.5");
         // com0 and my0 are the closest pair, with my1 in the way; com1 and my2 are clear.
         float[] spots = { 0, 1.1f, 0.99f, 0.55f, 4, 2.5f, 0, 0, 4, 4, -4, 4 };
