@@ -53,7 +53,7 @@ public class Singleton
 	/// 6, and level 10 always succeeds. The outcome shows on the skill's light.
 	/// </summary>
 	public bool InvokeSkill(int index) {
-		bool result = Random.Range(0, 11 - Instance.db.skillFormat[index].level) == 0 ? true : false;
+		bool result = Random.Range(0, 11 - Instance.db.skillFormat[index].level) == 0;
 		skillLights[index].ApplyResult(result);
 		return result;
 	}	
