@@ -17,11 +17,11 @@ public class MainManager : MonoBehaviour
     /// </summary>
     private void Start() {
         StringBuilder sb = new StringBuilder();
-        int round = Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive;
-        if(round != 0) {
-            float roundf = ((float)Singleton.Instance.db.data.wonBestFive / (Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive)) * 10000;
-            roundf = (int)(roundf / 100);
-            sb.Append(roundf);
+        int matches = Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive;
+        if(matches != 0) {
+            float rate = ((float)Singleton.Instance.db.data.wonBestFive / (Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive)) * 10000;
+            rate = (int)(rate / 100);
+            sb.Append(rate);
             sb.Append("%");
         }
         else {
@@ -61,9 +61,9 @@ public class MainManager : MonoBehaviour
             records[2].text = Singleton.Instance.db.data.lostBestFive.ToString();
             records[3].text = "-";
             sb.Length = 0;
-            float round = ((float)Singleton.Instance.db.data.wonBestFive / (Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive)) * 10000;
-            round = (int)(round / 100);
-            sb.Append(round);
+            float rate = ((float)Singleton.Instance.db.data.wonBestFive / (Singleton.Instance.db.data.wonBestFive + Singleton.Instance.db.data.lostBestFive)) * 10000;
+            rate = (int)(rate / 100);
+            sb.Append(rate);
             sb.Append("%");
             records[4].text = sb.ToString();
         }
@@ -82,9 +82,9 @@ public class MainManager : MonoBehaviour
             records[8].text = Singleton.Instance.db.data.drawWhiteStone.ToString();
             sb.Length = 0;
             int decided = Singleton.Instance.db.data.wonWhiteStone + Singleton.Instance.db.data.lostWhiteStone;
-            float round = decided > 0 ? ((float)Singleton.Instance.db.data.wonWhiteStone / decided) * 10000 : 0;
-            round = (int)(round / 100);
-            sb.Append(round);
+            float rate = decided > 0 ? ((float)Singleton.Instance.db.data.wonWhiteStone / decided) * 10000 : 0;
+            rate = (int)(rate / 100);
+            sb.Append(rate);
             sb.Append("%");
             records[9].text = sb.ToString();
         }
@@ -102,9 +102,9 @@ public class MainManager : MonoBehaviour
             records[13].text = Singleton.Instance.db.data.drawBalckStone.ToString();
             sb.Length = 0;
             int decided = Singleton.Instance.db.data.wonBlackStone + Singleton.Instance.db.data.lostBlackStone;
-            float round = decided > 0 ? ((float)Singleton.Instance.db.data.wonBlackStone / decided) * 10000 : 0;
-            round = (int)(round / 100);
-            sb.Append(round);
+            float rate = decided > 0 ? ((float)Singleton.Instance.db.data.wonBlackStone / decided) * 10000 : 0;
+            rate = (int)(rate / 100);
+            sb.Append(rate);
             sb.Append("%");
             records[14].text = sb.ToString();
         }
