@@ -13,11 +13,11 @@ public class ReflectObject : MonoBehaviour
     private void OnCollisionEnter(Collision col) {
         if(col.collider.CompareTag("ComStone") || col.collider.CompareTag("OurStone")) {
             Stone stone = col.gameObject.GetComponent<Stone>();
-            Vector3 radian = transform.position;
-            radian.y = col.contacts[0].point.y;
-            radian = (col.contacts[0].point - radian).normalized;
-            Debug.Log(Vector3.Angle(stone.thisR.velocity, radian) + "   " + Vector3.Angle(stone.thisR.velocity, col.contacts[0].point));
-            stone.thisR.velocity = Vector3.Reflect(stone.thisR.velocity, radian) * 1.5f;
+            Vector3 normal = transform.position;
+            normal.y = col.contacts[0].point.y;
+            normal = (col.contacts[0].point - normal).normalized;
+            Debug.Log(Vector3.Angle(stone.thisR.velocity, normal) + "   " + Vector3.Angle(stone.thisR.velocity, col.contacts[0].point));
+            stone.thisR.velocity = Vector3.Reflect(stone.thisR.velocity, normal) * 1.5f;
         }
     }
 }
