@@ -64,18 +64,18 @@ public class Stone : MonoBehaviour {
         thisR.AddForce(dir);
     }
     public void Shoot(Vector3 targetPos, float power) {
-        float skillRate = 0.0f;
+        float missAngle = 0.0f;
         // When skill 0 fails, the aim turns about the y axis by a whole 0 to 24 degrees, to either
         // side at random.
         if(!Singleton.Instance.InvokeSkill(0)) {
-            skillRate = Random.Range(0, 25);
+            missAngle = Random.Range(0, 25);
             if(Random.Range(0, 2) == 0) {
-                skillRate = -skillRate;
+                missAngle = -missAngle;
             }
         }
     
         Vector3 dir = (targetPos - thisT.position).normalized;
-        dir = Quaternion.Euler(0, skillRate, 0) * dir * power;
+        dir = Quaternion.Euler(0, missAngle, 0) * dir * power;
         
         Singleton.Instance.audioManager.ShootStone();
         thisR.AddForce(dir);
