@@ -344,9 +344,9 @@ public class GameManager : MonoBehaviour {
     /// With true (after the increment), an odd gameCount gives the player black. With an empty
     /// myStones nothing changes, not even the UI colours.
     /// </summary>
-    public void SetStonesColor(bool isTrue) {
+    public void SetStonesColor(bool isRoundCounted) {
         for (int i = 0; i < myStones.Count; i++) {
-            if (CheckOddGame() == isTrue) {
+            if (CheckOddGame() == isRoundCounted) {
                 myStones[i].thisM.material = materialBlack;
                 comStones[i].thisM.material = materialWhite;
                 myStones[i].materialDefault = materialBlack;
