@@ -65,9 +65,9 @@ public class Stone : MonoBehaviour {
     }
     public void Shoot(Vector3 targetPos, float power) {
         float missAngle = 0.0f;
-        // When skill 0 fails, the aim turns about the y axis by a whole 0 to 24 degrees, to either
-        // side at random.
-        if(!Singleton.Instance.InvokeSkill(0)) {
+        // When shotAccuracyRate fails, the aim turns about the y axis by a whole 0 to 24 degrees, to
+        // either side at random.
+        if(!Singleton.Instance.InvokeSkill((int)Singleton.SkillName.shotAccuracyRate)) {
             missAngle = Random.Range(0, 25);
             if(Random.Range(0, 2) == 0) {
                 missAngle = -missAngle;
