@@ -45,10 +45,8 @@ public static class Runner
                     KeyCode key = Enum.Parse<KeyCode>(a[1]);
                     int frames = a.Length > 2 ? int.Parse(a[2]) : 1;
                     play = () => {
-                        Engine.keys.Add(key);
                         Engine.keysDown.Add(key);
                         for (int i = 0; i < frames && !Engine.quit; i++) Engine.Step();
-                        Engine.keys.Clear();
                     };
                     break;
                 case "place" when gm != null:

@@ -143,7 +143,7 @@ public static class Engine {
     public static int scene { get; private set; }
     public static bool quit;
     public static Action<int> buildScene;
-    public static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
+    public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
     /// <summary>Destroys every object, kept ones too, and sets the clock back to 0.</summary>
     public static void Reset() {
@@ -301,7 +301,6 @@ public static class Time {
 public enum KeyCode { Escape }
 
 public static class Input {
-    public static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
     public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
 }
 
